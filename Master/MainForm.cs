@@ -7,8 +7,8 @@ namespace NorvoVio.Master
     {
         private System.Windows.Forms.WebBrowser webBrowser;
         private System.Windows.Forms.Panel panButtons;
-        public System.Windows.Forms.Button btnFound;
-        public System.Windows.Forms.Button btnUpdate;
+        private System.Windows.Forms.Button btnFound;
+        private System.Windows.Forms.Button btnUpdate;
 
         private System.ComponentModel.IContainer components = null;
 
