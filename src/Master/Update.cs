@@ -34,7 +34,7 @@ namespace NorvoVio.Master
 
         List<string> files = new List<string>();
 
-        string serviceUrl = "http://update.example:3366";
+        string serviceUrl = System.Configuration.ConfigurationManager.AppSettings["serviceUrl"] ?? "http://update.example:3366";
 
         private void Update_Load(object sender, EventArgs e)
         {
@@ -146,7 +146,7 @@ namespace NorvoVio.Master
                     {
                         System.IO.File.Delete(System.Windows.Forms.Application.StartupPath + "\\~master.exe");
                     }
-                    System.IO.File.Move(System.Windows.Forms.Application.StartupPath + "\\Master.exe", System.Windows.Forms.Application.StartupPath + "\\~Master.exe");
+                    System.IO.File.Move(System.Windows.Forms.Application.StartupPath + "\\Master.exe", System.Windows.Forms.Application.StartupPath + "\\~master.exe");
                 }
                 if (System.IO.File.Exists(fullname2))
                 {
@@ -270,9 +270,9 @@ namespace NorvoVio.Master
             try
             {
                 string root = Path.GetFullPath(baseDir);
-                if (!root.EndsWith("\\"))
+                if (!root.EndsWith(Path.DirectorySeparatorChar.ToString()))
                 {
-                    root += "\\";
+                    root += Path.DirectorySeparatorChar;
                 }
                 string full = Path.GetFullPath(baseDir + relative);
                 return full.StartsWith(root, StringComparison.OrdinalIgnoreCase);

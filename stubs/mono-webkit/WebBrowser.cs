@@ -49,6 +49,7 @@ namespace Mono.WebKit
         public void FocusIn(FocusOption focus) { }
         public void FocusOut() { }
         public void Shutdown() { }
+        public void Reload(ReloadOption option) { }
 
         public event AlertEventHandler Alert { add { } remove { } }
         public event ContextMenuEventHandler ContextMenuShown { add { } remove { } }
@@ -83,7 +84,6 @@ namespace Mono.WebKit
         public void Go(string url, LoadFlags flags) { throw new NotImplementedException(); }
         public void Home() { throw new NotImplementedException(); }
         public void Reload() { throw new NotImplementedException(); }
-        public void Reload(ReloadOption option) { throw new NotImplementedException(); }
         public void Stop() { throw new NotImplementedException(); }
         public bool CanGoBack { get { throw new NotImplementedException(); } }
         public bool CanGoForward { get { throw new NotImplementedException(); } }
