@@ -14,6 +14,8 @@ namespace UpdateServer
 {
     class Program
     {
+        const string Files = "/webplugins5.0/files/";
+
         static void Main(string[] args)
         {
             string folder = Path.GetFullPath(args[0]).TrimEnd(Path.DirectorySeparatorChar);
@@ -25,14 +27,15 @@ namespace UpdateServer
             {
                 HttpListenerContext context = listener.GetContext();
                 string path = Uri.UnescapeDataString(context.Request.Url.AbsolutePath);
+                string file = path.StartsWith(Files) ? folder + "/" + path.Substring(Files.Length) : null;
                 byte[] body = null;
                 if (path == "/webplugins5.0/list.aspx")
                 {
                     body = List(folder);
                 }
-                else if (path.StartsWith("/webplugins5.0/files/") && File.Exists(folder + "/" + path.Substring(21)))
+                else if (file != null && File.Exists(file))
                 {
-                    body = File.ReadAllBytes(folder + "/" + path.Substring(21));
+                    body = File.ReadAllBytes(file);
                 }
                 if (body == null)
                 {
@@ -52,9 +55,9 @@ namespace UpdateServer
             DataTable dt = new DataTable("filemd5");
             dt.Columns.Add("Path", typeof(string));
             dt.Columns.Add("Md5", typeof(string));
-            foreach (string file in Directory.GetFiles(folder, "*", SearchOption.AllDirectories))
+            using (MD5 md5 = MD5.Create())
             {
-                using (MD5 md5 = MD5.Create())
+                foreach (string file in Directory.GetFiles(folder, "*", SearchOption.AllDirectories))
                 {
                     dt.Rows.Add(file.Substring(folder.Length + 1).Replace('/', '\\'), Convert.ToBase64String(md5.ComputeHash(File.ReadAllBytes(file))));
                 }
