@@ -189,8 +189,9 @@ namespace NorvoVio
             // The "URL Protocol" value marks the key as a URL scheme handler.
             key.SetValue("URL Protocol", appPath + "URLProtocol.exe");
 
-            key = key.CreateSubKey("DefaultIcon");
-            key.SetValue("", appPath + "URLProtocol.exe");
+            RegistryKey icon = key.CreateSubKey("DefaultIcon");
+            icon.SetValue("", appPath + "URLProtocol.exe");
+            icon.Close();
             key.Close();
 
             key = Registry.ClassesRoot;
@@ -239,6 +240,7 @@ namespace NorvoVio
                             list.Add(subkeys[index].ToUpper().Trim(), value.ToString());
                         }
                     }
+                    subKey.Close();
                 }
             }
             regSubKey.Close();
@@ -316,7 +318,7 @@ namespace NorvoVio
             System.Management.ManagementBaseObject outPar = null;
             foreach (System.Management.ManagementObject mo in managementObjectCollection)
             {
-                if (!mo["SettingID"].ToString().Equals(SettingID)) continue;
+                if (mo["SettingID"] == null || !mo["SettingID"].ToString().Equals(SettingID)) continue;
                 // Adapters with IP disabled are skipped, so a matching but disabled adapter is
                 // left unchanged.
                 if (!(bool)mo["IPEnabled"]) continue;
@@ -354,7 +356,7 @@ namespace NorvoVio
             System.Management.ManagementObjectCollection managementObjectCollection = managementClass.GetInstances();
             foreach (System.Management.ManagementObject mo in managementObjectCollection)
             {
-                if (!mo["SettingID"].ToString().Equals(SettingID)) continue;
+                if (mo["SettingID"] == null || !mo["SettingID"].ToString().Equals(SettingID)) continue;
                 if (!(bool)mo["IPEnabled"]) continue;
 
                 // Calling SetDNSServerSearchOrder with no parameters clears the static DNS list
@@ -495,10 +497,11 @@ namespace NorvoVio
         {
             get
             {
-                // Reading this property replaces regSubKey with the per-user settings key. Close
-                // afterwards closes this key, not the machine-wide key opened in the constructor.
+                // Reading this property closes the machine-wide key opened in the constructor and
+                // replaces regSubKey with the per-user settings key, which Close then closes.
                 string subPath = "Software\\Microsoft\\Windows\\CurrentVersion\\Ext\\Settings\\{A3B20723-1199-8812-131E-C1122D09108E}";
                 RegistryKey root = Registry.CurrentUser;
+                Close();
                 regSubKey = root.OpenSubKey(subPath, true);
                 if (regSubKey == null)
                 {
@@ -522,6 +525,7 @@ namespace NorvoVio
         {
             string subPath = "Software\\Microsoft\\Windows\\CurrentVersion\\Ext\\Settings";
             RegistryKey root = Registry.CurrentUser;
+            Close();
             regSubKey = root.OpenSubKey(subPath, true);
             if (regSubKey != null)
             {

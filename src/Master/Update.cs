@@ -34,6 +34,8 @@ namespace NorvoVio.Master
 
         List<string> files = new List<string>();
 
+        System.Threading.SynchronizationContext uiContext = new WindowsFormsSynchronizationContext();
+
         string serviceUrl = System.Configuration.ConfigurationManager.AppSettings["serviceUrl"] ?? "http://update.example:3366";
 
         private void Update_Load(object sender, EventArgs e)
@@ -44,6 +46,7 @@ namespace NorvoVio.Master
             btnStartUpdate.Text = "开始升级(&S)";
 
             System.Threading.Thread th = new System.Threading.Thread(new System.Threading.ThreadStart(testServer));
+            th.IsBackground = true;
             th.Start();
         }
 
@@ -60,7 +63,7 @@ namespace NorvoVio.Master
 
         private void testServer()
         {
-            lbxFileList.Items.Insert(0, "正在连接服务器……");
+            uiContext.Post(delegate { lbxFileList.Items.Insert(0, "正在连接服务器……"); }, null);
 
             try
             {
@@ -82,34 +85,37 @@ namespace NorvoVio.Master
                     }
                     if (dt.Rows.Find(Filter((string)dr[0])) == null)
                     {
-                        lbxFileList.Items.Add(Filter((string)dr[0]));
+                        uiContext.Post(delegate { lbxFileList.Items.Add(Filter((string)dr[0])); }, null);
                         files.Add((string)dr[0]);
                     }
                     else
                     {
                         if ((string)dt.Rows.Find(Filter((string)dr[0]))[1] != (string)dr[1])
                         {
-                            lbxFileList.Items.Add(Filter((string)dr[0]));
+                            uiContext.Post(delegate { lbxFileList.Items.Add(Filter((string)dr[0])); }, null);
                             files.Add((string)dr[0]);
                         }
                     }
                 }
                 #endregion
 
-                lbxFileList.Items.RemoveAt(0);
-                if (files.Count > 0)
+                uiContext.Post(delegate
                 {
-                    lbxFileList.Items.Insert(0, "需要更新的文件：");
-                    btnStartUpdate.Enabled = true;
-                }
-                else
-                {
-                    lbxFileList.Items.Add("您的版本已最新！");
-                }
+                    lbxFileList.Items.RemoveAt(0);
+                    if (files.Count > 0)
+                    {
+                        lbxFileList.Items.Insert(0, "需要更新的文件：");
+                        btnStartUpdate.Enabled = true;
+                    }
+                    else
+                    {
+                        lbxFileList.Items.Add("您的版本已最新！");
+                    }
+                }, null);
             }
             catch (Exception ex)
             {
-                lbxFileList.Items.Add("出错：" + ex.Message);
+                uiContext.Post(delegate { lbxFileList.Items.Add("出错：" + ex.Message); }, null);
             }
 
         }
@@ -217,6 +223,7 @@ namespace NorvoVio.Master
                 if (allsize <= 0)
                 {
                     response.Close();
+                    wc.DownloadFile(Url, Filter(savePath));
                     return;
                 }
             }
@@ -252,10 +259,11 @@ namespace NorvoVio.Master
 
             if (success)
             {
-                FileStream fs = new FileStream(Filter(savePath), FileMode.OpenOrCreate, FileAccess.Write);
-                fs.Write(btArray, 0, bytesRead);
+                using (FileStream fs = new FileStream(Filter(savePath), FileMode.Create, FileAccess.Write))
+                {
+                    fs.Write(btArray, 0, bytesRead);
+                }
                 resStream.Close();
-                fs.Close();
             }
             else
             {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
 using System.Windows.Forms;
 using NorvoVio.Master;
 using Xunit;
@@ -24,6 +25,16 @@ namespace NorvoVio.Tests
         {
             Assert.Equal("3cd24fb0d6963f7d", Update.Md5("abc"));
             Assert.Equal("", Update.Md5(""));
+        }
+
+        void StartServer()
+        {
+            server = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "UpdateServer.exe") + "\" \"" + folder + "\"")
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true
+            });
+            server.StandardOutput.ReadLine();
         }
 
         // Clicks 更新升级 on the main window and gives the dialog's list once the check is done.
@@ -65,12 +76,7 @@ namespace NorvoVio.Tests
             File.Copy(programFiles[0], Path.Combine(folder, same));
             File.WriteAllBytes(Path.Combine(folder, changed), new byte[] { 1, 2, 3 });
             File.WriteAllText(Path.Combine(folder, "x.txt.up"), "new");
-            server = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "UpdateServer.exe") + "\" \"" + folder + "\"")
-            {
-                UseShellExecute = false,
-                RedirectStandardOutput = true
-            });
-            server.StandardOutput.ReadLine();
+            StartServer();
 
             List<string> items = ClickUpdate();
 
@@ -78,6 +84,29 @@ namespace NorvoVio.Tests
             Assert.Equal(3, items.Count);
             Assert.Contains(changed, items);
             Assert.Contains("x.txt", items);
+        }
+
+        [Fact]
+        public void DownFileSavesWholeFileOverLongerStaleOneAndSavesEmptyFile()
+        {
+            string saved = Path.Combine(folder, "saved");
+            Directory.CreateDirectory(saved);
+            File.WriteAllText(Path.Combine(folder, "new.txt"), "new");
+            File.WriteAllBytes(Path.Combine(folder, "empty.txt"), new byte[0]);
+            File.WriteAllText(Path.Combine(saved, "new.txt"), "stale and longer");
+            StartServer();
+
+            MethodInfo downFile = typeof(Update).GetMethod("DownFile", BindingFlags.NonPublic | BindingFlags.Instance);
+            using (Update update = new Update())
+            {
+                foreach (string name in new string[] { "new.txt", "empty.txt" })
+                {
+                    downFile.Invoke(update, new object[] { System.Configuration.ConfigurationManager.AppSettings["serviceUrl"] + "/webplugins5.0/files/" + name, Path.Combine(saved, name) });
+                }
+            }
+
+            Assert.Equal("new", File.ReadAllText(Path.Combine(saved, "new.txt")));
+            Assert.Equal(0, new FileInfo(Path.Combine(saved, "empty.txt")).Length);
         }
 
         [Fact]
