@@ -22,7 +22,6 @@ namespace NorvoVio
         {
             try
             {
-                HtmlDocument he = webBrowser;
                 System.Text.StringBuilder html = new System.Text.StringBuilder();
                 bool finded = false;
                 // The two-second pause comes before any check, so every scan takes at least that
@@ -64,7 +63,7 @@ namespace NorvoVio
                         // DoEvents and the interim InnerHtml let the page show "enabling" before
                         // the two-second pause and the registry write.
                         System.Windows.Forms.Application.DoEvents();
-                        he.Body.InnerHtml = html.ToString();
+                        webBrowser.Body.InnerHtml = html.ToString();
                         System.Threading.Thread.Sleep(2000);
                         Objects.OpenBHO();
                         finded = true;
@@ -92,7 +91,7 @@ namespace NorvoVio
                     html.AppendLine("未启用第三方控件扩展。<br />");
                     html.AppendLine("启用中...<br />");
                     System.Windows.Forms.Application.DoEvents();
-                    he.Body.InnerHtml = html.ToString();
+                    webBrowser.Body.InnerHtml = html.ToString();
                     System.Threading.Thread.Sleep(2000);
                     // The setter writes a string, so the value is stored as REG_SZ "yes".
                     Main.Enable_Browser_Extensions = "yes";
@@ -116,7 +115,7 @@ namespace NorvoVio
                     html.AppendLine("扫描完成。");
                 html.AppendLine("</span>");
 
-                he.Body.InnerHtml = html.ToString();
+                webBrowser.Body.InnerHtml = html.ToString();
             }
             catch (Exception ex)
             {
@@ -183,8 +182,7 @@ namespace NorvoVio
         {
             string appPath = Application.StartupPath + "\\";
 
-            RegistryKey key = Registry.ClassesRoot;
-            key = Registry.ClassesRoot.CreateSubKey("mtcun");
+            RegistryKey key = Registry.ClassesRoot.CreateSubKey("mtcun");
             key.SetValue("", "mtprintProtocol");
             // The "URL Protocol" value marks the key as a URL scheme handler.
             key.SetValue("URL Protocol", appPath + "URLProtocol.exe");
@@ -194,8 +192,7 @@ namespace NorvoVio
             icon.Close();
             key.Close();
 
-            key = Registry.ClassesRoot;
-            key = Registry.ClassesRoot.CreateSubKey("mtcun\\\\shell\\\\open\\\\command");
+            key = Registry.ClassesRoot.CreateSubKey("mtcun\\shell\\open\\command");
             // "%1" is quoted so that the whole URL reaches the handler as a single argument.
             key.SetValue("", appPath + "URLProtocol.exe \"%1\"");
             key.Close();
@@ -228,7 +225,6 @@ namespace NorvoVio
             string[] subkeys = regSubKey.GetSubKeyNames();
             for (int index = 0; index < subkeys.Length; index++)
             {
-                string keyname = subkeys[index];
                 RegistryKey subKey = root.OpenSubKey(subPath + "\\" + subkeys[index] + "\\Connection");
                 if (subKey != null)
                 {
@@ -440,8 +436,7 @@ namespace NorvoVio
         {
             get
             {
-                string val = GetStringValue("Enable Browser Extensions");
-                return val;
+                return GetStringValue("Enable Browser Extensions");
             }
             set
             {
