@@ -73,11 +73,11 @@ namespace NorvoVio.Master
                 SetFileInfo(dt, startpath, null);
 
                 #region 获取文件列表
-                string s1 = GetXML(string.Format("{0}/webplugins5.0/list.aspx", serviceUrl), "utf-8");
-                Stream stream1 = new System.IO.MemoryStream(System.Text.Encoding.UTF8.GetBytes(s1));
-                DataTable dt1 = new DataTable();
-                dt1.ReadXml((Stream)stream1);
-                foreach (System.Data.DataRow dr in dt1.Rows)
+                string xml = GetXML(string.Format("{0}/webplugins5.0/list.aspx", serviceUrl), "utf-8");
+                Stream stream = new System.IO.MemoryStream(System.Text.Encoding.UTF8.GetBytes(xml));
+                DataTable list = new DataTable();
+                list.ReadXml(stream);
+                foreach (System.Data.DataRow dr in list.Rows)
                 {
                     if (!IsUnderFolder(startpath, Filter((string)dr[0])) || !IsUnderFolder(startpath + "update\\", (string)dr[0]))
                     {
@@ -128,13 +128,13 @@ namespace NorvoVio.Master
             string startpath = System.Windows.Forms.Application.StartupPath + "\\update\\";
             for (int i = 0; i < files.Count; i++)
             {
-                string f = files[i].ToString();
-                string fullname = System.IO.Path.GetDirectoryName(startpath + f);
+                string f = files[i];
+                string folder = System.IO.Path.GetDirectoryName(startpath + f);
                 #region 文件
 
-                if (!System.IO.Directory.Exists(fullname))
+                if (!System.IO.Directory.Exists(folder))
                 {
-                    System.IO.Directory.CreateDirectory(fullname);
+                    System.IO.Directory.CreateDirectory(folder);
                 }
 
                 labFileName.Text = "下载文件：" + Filter(f);
@@ -142,9 +142,9 @@ namespace NorvoVio.Master
 
                 //移动
                 f = Filter(f);
-                string fullname2 = System.Windows.Forms.Application.StartupPath + "\\" + f;
-                System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(fullname2));
-                string name = System.IO.Path.GetFileName(fullname2).ToLower();
+                string fullname = System.Windows.Forms.Application.StartupPath + "\\" + f;
+                System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(fullname));
+                string name = System.IO.Path.GetFileName(fullname).ToLower();
                 //master.exe先改名
                 if (name == "master.exe")
                 {
@@ -154,9 +154,9 @@ namespace NorvoVio.Master
                     }
                     System.IO.File.Move(System.Windows.Forms.Application.StartupPath + "\\Master.exe", System.Windows.Forms.Application.StartupPath + "\\~master.exe");
                 }
-                if (System.IO.File.Exists(fullname2))
+                if (System.IO.File.Exists(fullname))
                 {
-                    DeleteFile(fullname2);
+                    DeleteFile(fullname);
                 }
                 System.IO.File.Move(startpath + f, System.Windows.Forms.Application.StartupPath + "\\" + f);
                 #endregion
@@ -234,21 +234,20 @@ namespace NorvoVio.Master
             fileBar.Step = 1;
             int downsize = 0;
             Stream resStream = wc.OpenRead(Url);
-            StreamReader sr = new StreamReader(resStream);
             byte[] btArray = new byte[allsize];
-            int startPosition = btArray.Length;
+            int bytesLeft = btArray.Length;
             int bytesRead = 0;
             bool success = true;
-            while (startPosition > 0)
+            while (bytesLeft > 0)
             {
-                int length = resStream.Read(btArray, bytesRead, startPosition);
+                int length = resStream.Read(btArray, bytesRead, bytesLeft);
                 if (length == 0)
                 {
                     success = false;
                     break;
                 }
                 bytesRead += length;
-                startPosition -= length;
+                bytesLeft -= length;
                 downsize += length;
                 if (downsize <= allsize)
                 {
@@ -317,33 +316,33 @@ namespace NorvoVio.Master
         {
             dirpath2 = string.IsNullOrEmpty(dirpath2) ? "" : dirpath2 + "\\";
             System.IO.DirectoryInfo dirInfo = new System.IO.DirectoryInfo(dirpath + dirpath2);
-            foreach (System.IO.FileSystemInfo NextFolder in dirInfo.GetFileSystemInfos())
+            foreach (System.IO.FileSystemInfo item in dirInfo.GetFileSystemInfos())
             {
-                if (NextFolder is System.IO.FileInfo)
+                if (item is System.IO.FileInfo)
                 {
                     //以下扩展名的将被过滤
-                    if ("|.cs|.csproj|.user|.sln|.suo|.disco|.wsdl|.map|.log|.pdb|".Contains("|" + NextFolder.Extension.ToLower() + "|"))
+                    if ("|.cs|.csproj|.user|.sln|.suo|.disco|.wsdl|.map|.log|.pdb|".Contains("|" + item.Extension.ToLower() + "|"))
                     {
                         continue;
                     }
-                    string finame = dirpath2 + NextFolder.Name;
-                    string md5 = MD5GenerateHash(dirpath + finame);
+                    string filename = dirpath2 + item.Name;
+                    string md5 = MD5GenerateHash(dirpath + filename);
                     DataRow dr = dt.NewRow();
-                    dr[0] = finame;
+                    dr[0] = filename;
                     dr[1] = md5;
                     dt.Rows.Add(dr);
 
                 }
-                else if (NextFolder is System.IO.DirectoryInfo)
+                else if (item is System.IO.DirectoryInfo)
                 {
                     //以下文件夹名将被过滤
-                    if ("|obj|properties|resources|aspnet_client|app_class|app_data|silver|".Contains("|" + NextFolder.Name.ToLower() + "|"))
+                    if ("|obj|properties|resources|aspnet_client|app_class|app_data|silver|".Contains("|" + item.Name.ToLower() + "|"))
                     {
                         continue;
                     }
-                    string _filepath = dirpath2 + NextFolder.Name;
+                    string subfolder = dirpath2 + item.Name;
                     //递归调用
-                    SetFileInfo(dt, dirpath, _filepath);
+                    SetFileInfo(dt, dirpath, subfolder);
                 }
             }
         }
@@ -444,9 +443,9 @@ namespace NorvoVio.Master
                 Process pr = new Process();
                 DirectoryInfo dir = new DirectoryInfo(Environment.SystemDirectory);
 
-                string drivepath = dir.Parent.FullName;
+                string win = dir.Parent.FullName;
 
-                pr.StartInfo.FileName = drivepath + "\\Microsoft.NET\\Framework" + (target == 64 ? "64" : "") + "\\v2.0.50727\\RegAsm.exe";
+                pr.StartInfo.FileName = win + "\\Microsoft.NET\\Framework" + (target == 64 ? "64" : "") + "\\v2.0.50727\\RegAsm.exe";
                 pr.StartInfo.Arguments = string.Format("/codebase \"{0}NorvoVio.dll\"", System.Windows.Forms.Application.StartupPath + "\\");
 
                 pr.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
